@@ -1,0 +1,68 @@
+using EntityStates;
+using UnityEngine;
+using R2API.Networking;
+using R2API.Networking.Interfaces;
+using UnityEngine.Networking;
+using DBZUtils;
+using RoR2;
+
+namespace Broly
+{
+    class KiBlasts : DBZUtils.BaseSequencedKiBlastState
+    {
+        public float speed = 0.4f;
+
+        public override void OnEnter()
+        {
+            baseKiCost = 1f;
+            baseDamageCoefficient = 1.8f;
+            projectilePrefab = DBZUtils.Prefabs.kiBlastProjectileGreenNoTarget;
+            muzzleFlashPrefab = DBZUtils.Prefabs.KiBlastMuzzleFlashGreen;
+            maxAttacks = 8;
+            base.OnEnter();
+
+            if (attackCount == 1 && NetworkServer.active)
+            {
+                characterBody.AddBuff(DBZUtils.Prefabs.speedX2Buff);
+            }
+
+        }
+
+        protected override void PlayVO()
+        {
+            base.PlayVO();
+            PlayAnimation("FullBody, Override", "KiBlast");
+        }
+
+        protected override void PlayAnimation()
+        {
+        }
+
+        protected override DBZUtils.BaseDBZSkillState State()
+        {
+            KiBlasts fireMain = new KiBlasts();
+            fireMain.attackCount = attackCount + 1;
+
+            return fireMain;
+        }
+
+        public override void FixedUpdate()
+        {
+            base.FixedUpdate();
+        }
+
+        public override void OnExit()
+        {
+            if (attackCount == maxAttacks && NetworkServer.active)
+            {
+                characterBody.RemoveBuff(DBZUtils.Prefabs.speedX2Buff);
+            }
+            
+            if (attackCount == maxAttacks)
+            {
+                animator.SetTrigger("trigger");
+            }
+            base.OnExit();
+        }
+    }
+}
