@@ -34,7 +34,7 @@ public static class Program
 
     public static void LoadPlugins()
     {
-        loader = loader ?? new GameObject("BepInEx");
+        loader = new GameObject("BepInEx");
         foreach (var type in Assembly.Load("Broly").GetTypes().Where(t => t.GetCustomAttribute<BepInPlugin>() != null))
         {
             loader.AddComponent(type);
