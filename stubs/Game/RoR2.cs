@@ -604,12 +604,7 @@ namespace EntityStates
     {
         Any,
         Skill,
-        PrioritySkill,
-        Pain,
-        Stun,
-        Frozen,
-        Vehicle,
-        Death
+        Vehicle
     }
 
     public struct SerializableEntityStateType
