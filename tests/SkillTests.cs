@@ -44,6 +44,7 @@ public class SkillTests
         log = Game.Play("tick 180");
         Game.InOrder(log, "NoMovement: SpecialAltFire", "sound 2582106326", "fired BrolyBlasterMeteorProjectile", "NoMovement: Idle");
         Assert.DoesNotContain("SecondaryFire", log);
+        Assert.Equal(5, Count(log, "fired BrolyBlasterMeteorProjectile"));
         Assert.True(Game.Enemy.healthComponent.health < 5000f);
     }
 
@@ -58,6 +59,10 @@ public class SkillTests
         Assert.Equal(8, Count(log, "fired KiBlastProjectileGreenNoTarget (damage 64.79"));
         Assert.Equal(8, Count(log, "[Enemy] took 64.79"));
         Game.InOrder(log, "Idle1: KiBlasts", "fired", "buff speedX2 added", "Idle1: KiBlasts", "buff speedX2 removed", "animator trigger trigger", "Idle1: Idle");
+        Game.Play("press secondary", "tick 3");
+        EntityStateMachine.FindByCustomName(Game.Body.gameObject, "Idle1").SetInterruptState(new EntityStates.Idle(), EntityStates.InterruptPriority.Vehicle);
+        Game.Play("tick 1");
+        Assert.False(Game.Body.HasBuff(Prefabs.speedX2Buff));
     }
 
     [Fact]

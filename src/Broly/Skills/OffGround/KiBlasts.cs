@@ -21,7 +21,7 @@ namespace Broly
             maxAttacks = 8;
             base.OnEnter();
 
-            if (attackCount == 1 && NetworkServer.active)
+            if (NetworkServer.active)
             {
                 characterBody.AddBuff(DBZUtils.Prefabs.speedX2Buff);
             }
@@ -53,7 +53,7 @@ namespace Broly
 
         public override void OnExit()
         {
-            if (attackCount == maxAttacks && NetworkServer.active)
+            if (NetworkServer.active)
             {
                 characterBody.RemoveBuff(DBZUtils.Prefabs.speedX2Buff);
             }

@@ -27,6 +27,7 @@ namespace Broly
             Ray aimRay = skillBehaviour ? skillBehaviour.aimRay : GetAimRay();
             if (stopwatch >= bulletDelay && isAuthority)
             {
+                stopwatch = 0;
                 for (int i = 0; i < projectileCount; i++)
                 {
                     if (isAuthority)
