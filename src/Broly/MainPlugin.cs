@@ -277,7 +277,7 @@ namespace Broly
                     AddUtility(skillLocator);
                     AddSpecial(skillLocator, "DBZ_GIGANTICRAGE_SKILL_NAME", "DBZ_GIGANTICRAGE_SKILL_DESCRIPTION", Assets.MainAssetBundle.LoadAsset<Sprite>("giganticRage"), typeof(GiganticRageState), "Idle1");
 
-                    GameObject meleeStateHitboxGiganticRage = DBZUtils.Utils.CreateHitbox("GiganticRage", model.transform, ((Vector3.one) * 8f));
+                    GameObject meleeStateHitboxGiganticRage = DBZUtils.Utils.CreateHitbox("GiganticRage", model.transform, Vector3.one * 8f);
                     meleeStateHitboxGiganticRage.transform.localPosition = new Vector3(0f, 1.5f, 2f);
                     break;
                 case SURVIVORNAME2: //BROLY2

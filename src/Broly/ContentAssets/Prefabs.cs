@@ -45,7 +45,7 @@ namespace Broly
             meteorProjectile.GetComponent<ProjectileController>().ghostPrefab = meteorProjectileGhost;
             meteorProjectile.GetComponent<ProjectileImpactExplosion>().explosionEffect = meteorProjectileImpactEffect;
             meteorProjectile.GetComponent<ProjectileImpactExplosion>().impactEffect = meteorProjectileImpactEffect;
-            (meteorProjectile.GetComponent<AkEvent>() as AkTriggerHandler).triggerList[0] = (int)Sounds.Play_DBZ_Broly_BM_PROJ_FIRE;
+            meteorProjectile.GetComponent<AkEvent>().triggerList[0] = (int)Sounds.Play_DBZ_Broly_BM_PROJ_FIRE;
           
             var projectileSteerTowardTarget = meteorProjectile.GetComponent<ProjectileSteerTowardTarget>();
             projectileSteerTowardTarget.enabled = true;

@@ -54,7 +54,7 @@ namespace Broly
             base.FixedUpdate();
             if (characterMotor)
             {
-                characterMotor.velocity = -Vector3.zero * 20;
+                characterMotor.velocity = Vector3.zero;
             }
             
             stopwatch += Time.fixedDeltaTime;
