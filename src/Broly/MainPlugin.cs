@@ -651,14 +651,14 @@ namespace Broly
             skillFamily.variants = new SkillFamily.Variant[1];
             R2API.Utils.Reflection.SetFieldValue(altSpecial, "_skillFamily", skillFamily);
 
-            var newSkill = altSpecial.skillFamily;
-            newSkill.variants[0] = new SkillFamily.Variant
+            var altSkillFamily = altSpecial.skillFamily;
+            altSkillFamily.variants[0] = new SkillFamily.Variant
             {
                 skillDef = skillDef,
                 viewableNode = new ViewablesCatalog.Node(skillDef.skillNameToken, false, null)
             };
 
-            R2API.ContentAddition.AddSkillFamily(newSkill);
+            R2API.ContentAddition.AddSkillFamily(altSkillFamily);
 
             var switchSkillBehaviour = skillLocator.gameObject.AddComponent<SkillSwitchBehaviour>();
             switchSkillBehaviour.specialSkillDefList = new List<SkillDef> { defaultSkillDef, altSkillDef };

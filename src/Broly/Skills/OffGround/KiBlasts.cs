@@ -40,10 +40,10 @@ namespace Broly
 
         protected override DBZUtils.BaseDBZSkillState State()
         {
-            KiBlasts fireMain = new KiBlasts();
-            fireMain.attackCount = attackCount + 1;
+            KiBlasts nextState = new KiBlasts();
+            nextState.attackCount = attackCount + 1;
 
-            return fireMain;
+            return nextState;
         }
 
         public override void FixedUpdate()
